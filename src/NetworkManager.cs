@@ -28,7 +28,7 @@ public class NetworkManager : MonoBehaviour {
         {
             if(l.Split('.').Last() != "meta")
             {
-                levels.Add(l.Split('\\').Last());
+                levels.Add(Path.GetFileName(l));
             }
         }
     }

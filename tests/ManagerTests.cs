@@ -5,23 +5,17 @@ using Xunit;
 // The game keeps static state (Manager.grid, Time.timeScale, the stand-ins' scene and lobby).
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class ManagerTests
+public class ManagerTests : Play
 {
-    public ManagerTests()
-    {
-        Manager.grid = new Grid[Manager.width, Manager.height];
-        Application.dataPath = Directory.CreateTempSubdirectory().FullName;
-        Directory.CreateDirectory(Application.dataPath + "/Resources/XML/Levels");
-    }
-
     [Fact]
     public void LevelFileRoundTripsAndStaysInTheLevelsFolder()
     {
+        var levels = TempLevels();
         Manager.RegisterGrid(0, 0, 1);
         Manager.RegisterGrid(4, 2, 4, 3);
         Manager.RegisterGrid(18, 14, 7, 3);
         Assert.True(Manager.WriteXML("round"));
-        Assert.True(File.Exists(Application.dataPath + "/Resources/XML/Levels/round.xml"));
+        Assert.True(File.Exists(levels + "/round.xml"));
 
         Manager.grid = new Grid[Manager.width, Manager.height];
         Manager.ReadXML("round.xml");
@@ -31,10 +25,36 @@ public class ManagerTests
         Assert.Null(Manager.grid[1, 1]);
 
         Assert.False(Manager.WriteXML("../escaped"));
-        Assert.False(File.Exists(Application.dataPath + "/Resources/XML/escaped.xml"));
-        File.Copy(Application.dataPath + "/Resources/XML/Levels/round.xml", Application.dataPath + "/Resources/XML/outside.xml");
+        Assert.False(File.Exists(levels + "/../escaped.xml"));
+        File.Copy(levels + "/round.xml", levels + "/../outside.xml");
         Manager.grid = new Grid[Manager.width, Manager.height];
         Manager.ReadXML("../outside.xml");
         Assert.Null(Manager.grid[0, 0]);
+    }
+
+    [Fact]
+    public void RegisterAndUnregisterKeepToTheGrid()
+    {
+        Assert.False(Manager.RegisterGrid(-1, 0, 1));
+        Assert.False(Manager.RegisterGrid(0, -1, 1));
+        Assert.False(Manager.RegisterGrid(19, 0, 1));
+        Assert.False(Manager.RegisterGrid(0, 15, 1));
+        Assert.True(Manager.RegisterGrid(18, 14, 1));
+        Assert.False(Manager.RegisterGrid(18, 14, 2));
+        Assert.Equal(1, Manager.grid[18, 14].type);
+        Assert.True(Manager.RegisterGrid(2, 2));
+        Assert.Null(Manager.grid[2, 2]);
+
+        Assert.False(Manager.Unregister(19, 0));
+        Assert.False(Manager.Unregister(0, -1));
+        Assert.True(Manager.Unregister(18, 14));
+        Assert.Null(Manager.grid[18, 14]);
+    }
+
+    [Fact]
+    public void StringToVector2ReadsBothForms()
+    {
+        Assert.Equal((3f, 4f), (Manager.StringToVector2("3, 4").x, Manager.StringToVector2("3, 4").y));
+        Assert.Equal((3f, 4f), (Manager.StringToVector2("(3, 4)").x, Manager.StringToVector2("(3, 4)").y));
     }
 }

@@ -25,8 +25,9 @@ public class Bullet : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        // Velocity is reapplied along the bullet's facing every frame.
-        rigidbody2D.velocity = transform.right * Time.deltaTime * 500;
+        // Velocity is reapplied along the bullet's facing every frame: 500/60 ≈ 8.3 units/s at any
+        // frame rate.
+        rigidbody2D.velocity = transform.right * 500 / 60f;
 	}
 
     public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)

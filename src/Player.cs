@@ -28,7 +28,7 @@ public class Player : PhysicalEntity
 
     public override void BulletShot()
     {
-        // Freezes time on this client and flags death; deltaTime-based movement stops too.
+        // Freezes time on this client, which stops movement too, and flags death.
         Time.timeScale = 0f;
         died = true;
     }
@@ -80,9 +80,9 @@ public class Player : PhysicalEntity
     void Move()
     {
         moveX = Input.GetAxis("Horizontal");
-        // At 60 fps, 200·deltaTime is about 3.3 units/s; vertical velocity is kept so gravity and
+        // 200/60 is about 3.3 units/s at any frame rate; vertical velocity is kept so gravity and
         // jumps carry on.
-        rigidbody2D.velocity = new Vector2(moveX * moveSpeed * Time.deltaTime, rigidbody2D.velocity.y);
+        rigidbody2D.velocity = new Vector2(moveX * moveSpeed / 60f, rigidbody2D.velocity.y);
     }
 
     void Start()

@@ -109,8 +109,8 @@ public class Spawner : MonoBehaviour
 					foreach (SpawnPoint sp in GameObject.FindObjectsOfType<SpawnPoint>())
                     {
                         // j advances only on a successful spawn, so the n-th spawned player gets
-                        // prefabs[n-1], e.g. the second gets PlayerB.
-                        if (sp.SpawnPlayer(player, "Prefabs/" + prefabs[j]))
+                        // prefabs[n-1], e.g. the second gets PlayerB; a fifth starts again at PlayerA.
+                        if (sp.SpawnPlayer(player, "Prefabs/" + prefabs[j % prefabs.Count]))
                         {
                             j++;
                             // Any single spawn ends the spawn phase, so no later frame repeats it.

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -36,12 +37,24 @@ public class GameTests : Play
     }
 
     [Fact]
+    public void AFifthPlayerSpawnsAsPlayerAAgain()
+    {
+        File.WriteAllText(TempLevels() + "/Test.xml", "<Level>" + string.Concat(Enumerable.Range(1, 5).Select(x => $"<Grid type=\"2\" coords=\"{x}, 1\" id=\"0\" />")) + "</Level>");
+        StartGame(guests: 4);
+        Assert.Equal(new[] { 2, 1, 1, 1 }, Object.FindObjectsOfType<Player>().GroupBy(p => p.name).OrderBy(g => g.Key).Select(g => g.Count()));
+    }
+
+    [Fact]
     public void AxisMovesWJumpsOnlyFromTheGroundAndSpaceFires()
     {
         var me = StartGame();
         Input.axes["Horizontal"] = 1;
         Frames(1);
         Assert.Equal(200f / 60, me.rigidbody2D.velocity.x, 3);
+        Time.frameRate = 30;
+        Frames(1);
+        Assert.Equal(200f / 60, me.rigidbody2D.velocity.x, 3);
+        Time.frameRate = 60;
         Input.axes["Horizontal"] = 0;
         Input.keysDown.Add(KeyCode.W);
         Frames(1);
@@ -85,7 +98,10 @@ public class GameTests : Play
     {
         var me = StartGame();
         var bullet = Object.Instantiate(Resources.Load("Prefabs/bullet"), new Vector3(3, 3, 0), Quaternion.Euler(new Vector3(0, 0, -90))) as GameObject;
+        Time.frameRate = 30;
         Frames(2);
+        Assert.Equal(-500f / 60, bullet.GetComponent<Rigidbody2D>().velocity.y, 3);
+        Time.frameRate = 60;
         Assert.Equal(3, bullet.transform.position.x, 3);
         Assert.True(bullet.transform.position.y < 3);
         Frames(15);

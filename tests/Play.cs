@@ -12,6 +12,7 @@ public abstract class Play
         Scenes.Register();
         Manager.grid = new Grid[Manager.width, Manager.height];
         Time.timeScale = 1;
+        Time.frameRate = 60;
         Input.axes.Clear();
         Application.quitCalled = false;
         Application.dataPath = Path.GetFullPath("Assets");

@@ -38,7 +38,7 @@ public class LevelEditor : MonoBehaviour
 
     void Start()
     {
-        brush = Instantiate(Resources.Load("Prefabs/Brush"), new Vector2(0, 0), Quaternion.identity) as GameObject;
+        brush = Instantiate(Resources.Load("Prefabs/Brush"), Vector2.zero, Quaternion.identity) as GameObject;
 
         brick = Resources.Load("Prefabs/Brick") as GameObject;
         spawnPoint = Resources.Load("Prefabs/SpawnPoint") as GameObject;

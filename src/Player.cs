@@ -99,7 +99,7 @@ public class Player : PhysicalEntity
         }
         bullet = Resources.Load("Prefabs/bullet") as GameObject;
         fireSlot = transform.FindChild("FireSlot");
-        cam = FindObjectOfType<Camera>() as Camera;
+        cam = FindObjectOfType<Camera>();
 
         // Other players are gathered once here; players spawned later are not in the list.
         foreach (var p in FindObjectsOfType<Player>())

@@ -40,7 +40,7 @@ public class PlayerVisualizer : MonoBehaviour {
         }
         else if (player.moveX > 0)
         {
-            transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
+            transform.rotation = Quaternion.Euler(Vector3.zero);
         }
         anim.SetBool("onTheGround", player.onGroundLeft || player.onGroundRight);
         anim.SetFloat("verticalSpeed", rigidbody2D.velocity.y);

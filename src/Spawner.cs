@@ -64,7 +64,7 @@ public class Spawner : MonoBehaviour
                 {
                     //Create object in the scene
                     GameObject obj = Instantiate(idDict[Manager.grid[x, y].type],
-                        new Vector2((float)x, (float)y), Quaternion.identity) as GameObject;
+                        new Vector2(x, y), Quaternion.identity) as GameObject;
 
                     //Name object after its grid entry
                     obj.name = Manager.grid[x, y].ToString();
@@ -82,10 +82,10 @@ public class Spawner : MonoBehaviour
                     // Only the connected master creates a networked spawn point; other clients and
                     // offline play get a local one.
                     if (PhotonNetwork.connected && PhotonNetwork.isMasterClient)
-                        obj = PhotonNetwork.Instantiate("Prefabs/SpawnPoint", new Vector2((float)x, (float)y), Quaternion.identity, 0);
+                        obj = PhotonNetwork.Instantiate("Prefabs/SpawnPoint", new Vector2(x, y), Quaternion.identity, 0);
                     else
                         obj = Instantiate(idDict[Manager.grid[x, y].type],
-                        new Vector2((float)x, (float)y), Quaternion.identity) as GameObject;
+                        new Vector2(x, y), Quaternion.identity) as GameObject;
 
                     //Name object after its grid entry
                     obj.name = Manager.grid[x, y].ToString();

@@ -73,16 +73,16 @@ public class LevelEditor : MonoBehaviour
             // free and inside the grid.
             if (Manager.RegisterGrid((int)brush.transform.position.x, (int)brush.transform.position.y, currentType, id))
             {
-                var t = Instantiate(idDict[currentType], brush.transform.position, Quaternion.identity) as GameObject;
+                var placed = Instantiate(idDict[currentType], brush.transform.position, Quaternion.identity) as GameObject;
                 // The object is named after its type number.
-                t.name = currentType.ToString();
+                placed.name = currentType.ToString();
 
                 // A switch stores the id as its own, while types 5–7 add it to the list of ids
                 // they respond to, so pieces placed with the same id share that number.
-                if (currentType == 4) { t.GetComponent<Trigger>().triggerId = id; }
+                if (currentType == 4) { placed.GetComponent<Trigger>().triggerId = id; }
                 else if (currentType == 5 || currentType == 6 || currentType == 7)
                 {
-                    t.GetComponent<Triggable>().triggerIds.Add(id);
+                    placed.GetComponent<Triggable>().triggerIds.Add(id);
                 }
             }
             else

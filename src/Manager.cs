@@ -86,9 +86,9 @@ public static class Manager
     /// </summary>
     public static bool WriteXML(string levelName)
     {
-        XmlWriterSettings t = new XmlWriterSettings();
-        t.Indent = true;
-        t.IndentChars = "\t";
+        XmlWriterSettings settings = new XmlWriterSettings();
+        settings.Indent = true;
+        settings.IndentChars = "\t";
         try
         {
             // The extension is added here, but ReadXML expects the caller to pass the full file
@@ -98,7 +98,7 @@ public static class Manager
             {
                 return false;
             }
-            using (XmlWriter writer = XmlWriter.Create(path, t))
+            using (XmlWriter writer = XmlWriter.Create(path, settings))
             {
                 writer.WriteStartDocument();
                 writer.WriteStartElement("Level");
@@ -194,9 +194,9 @@ public static class Manager
         float x, y;
         // Only end parentheses are trimmed, so "(3, 4)" and "3, 4" both give (3,4). Extra parts
         // are ignored, and fewer than two throw.
-        string sh = s.Trim(new char[] { '(', ')' });
-        x = float.Parse(sh.Split(new char[] { ',' })[0]);
-        y = float.Parse(sh.Split(new char[] { ',' })[1]);
+        string trimmed = s.Trim(new char[] { '(', ')' });
+        x = float.Parse(trimmed.Split(new char[] { ',' })[0]);
+        y = float.Parse(trimmed.Split(new char[] { ',' })[1]);
         return new Vector2(x, y);
     }
 
